@@ -60,7 +60,7 @@ public class Sequence : Tween
     {
         while(index < steps.Count && (dt = steps[index].Run(dt)) >= 0)
         {
-            if(++index == steps.Count && ++loop < loops)
+            if(++index == steps.Count && ++loop % loops > 0)
             {
                 Reset();
             }
