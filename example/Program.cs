@@ -116,10 +116,6 @@ public static class Program
                 Player.Step();
                 Console.WriteLine(Screen());
             }
-            else
-            {
-                Console.WriteLine("actions: " + string.Join(", ", actions.Keys));
-            }
         }
     }
 }

@@ -21,6 +21,7 @@ public class GameManager : MonoBehaviour
 
     int score;
     int best;
+    int spawners;
     bool showedRewarded;
     public bool isGameRunning = false;
     public static GameManager instance;
@@ -154,13 +155,14 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Loop ends on the next pass after isGameRunning turns false, so at most one wave spawns after
-    /// failure.
+    /// failure, or once a newer spawner starts, so waves never double.
     /// </summary>
     IEnumerator spawnObject()
     {
+        int id = ++spawners;
         while(true)
         {
-            if(!isGameRunning)
+            if(!isGameRunning || id != spawners)
             {
                 break;
             }

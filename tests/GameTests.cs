@@ -64,6 +64,8 @@ public class GameTests
     [Fact]
     public void BlockScoresAndTenthPointTints()
     {
+        // Not counted before the start.
+        Score(1);
         game.clickedStart();
         var line = MonoBehaviour.Instantiate(game.lineObs);
         KeeperController.instance.gameObject.SendMessage("OnTriggerEnter2D", line.GetComponent<Collider2D>());
@@ -90,6 +92,8 @@ public class GameTests
         game.clickedStart();
         Score(4);
         Fail();
+        // Not counted after failure.
+        Score(1);
         var old = Shapes();
         game.clickedRevive();
         Score(1);
@@ -119,20 +123,14 @@ public class GameTests
         Fail();
         game.clickedRestart();
         Assert.Equal((true, false, 0, 0f), (game.lobbypanel.activeSelf, game.endpanel.activeSelf, Shapes().Length, KeeperController.instance.transform.position.x));
+        // Within the last run's spawn wait, whose end adds no wave.
+        Program.Wait(0.6f);
         game.clickedStart();
+        var shapes = Shapes();
         Score(1);
         Assert.Equal("1", game.scoreText.text);
-    }
-
-    [Fact]
-    public void NoScoreBeforeStartOrAfterFailure()
-    {
-        Score(1);
-        Assert.Equal("", game.scoreText.text);
-        game.clickedStart();
-        Fail();
-        Score(1);
-        Assert.Equal("0", game.scoreText.text);
+        Program.Wait(1.1f);
+        Assert.Equal(shapes, Shapes());
     }
 
     [Fact]
