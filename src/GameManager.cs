@@ -175,7 +175,7 @@ public class GameManager : MonoBehaviour
             {
                 GameObject obs;
 
-                // Upper bound is redrawn each pass, so the burst size varies but stays between 1
+                // Upper bound is redrawn each pass, so the burst size varies but stays between 5
                 // and 9.
                 for(int i = 0 ; i < UnityEngine.Random.Range(5, 10) ; i++)
                 {
